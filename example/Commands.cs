@@ -150,6 +150,7 @@ public class Commands
 			{
 				scene = Host.sceneName;
 				output.WriteLine("Scene: " + scene);
+				Host.RunFrame();
 			}
 		}
 	}
@@ -188,7 +189,7 @@ public class Commands
 
 	private void Look()
 	{
-		output.WriteLine("Scene: " + Host.sceneName);
+		output.WriteLine("In scene " + Host.sceneName + ":");
 		foreach (GameObject item in Host.Objects())
 		{
 			if (!item.activeInHierarchy)

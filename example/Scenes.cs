@@ -14,26 +14,15 @@ public static class Scenes
 	}
 
 	/****   placeholders   ****/
-	private static Material[] Materials(string name, int count)
+	private static T[] Assets<T>(string name, int count) where T : Object, new()
 	{
-		Material[] materials = new Material[count];
+		T[] assets = new T[count];
 		for (int i = 0; i < count; i++)
 		{
-			materials[i] = new Material();
-			materials[i].name = name + "-" + i;
+			assets[i] = new T();
+			assets[i].name = name + "-" + i;
 		}
-		return materials;
-	}
-
-	private static AudioClip[] Clips(string name, int count)
-	{
-		AudioClip[] clips = new AudioClip[count];
-		for (int i = 0; i < count; i++)
-		{
-			clips[i] = new AudioClip();
-			clips[i].name = name + "-" + i;
-		}
-		return clips;
+		return assets;
 	}
 
 	private static GameObject Make(string name, Transform parent, Vector3 localPosition)
@@ -120,14 +109,8 @@ public static class Scenes
 		BoardInfo board = item.AddComponent<BoardInfo>();
 		MakeBoard maker = item.AddComponent<MakeBoard>();
 		maker.board = board;
-		string[] meshName = { "Base", "Airport", "Start", "Road", "Corner", "Home", "Center", "Path" };
-		maker.BoardMesh = new Mesh[meshName.Length];
-		for (int i = 0; i < meshName.Length; i++)
-		{
-			maker.BoardMesh[i] = new Mesh();
-			maker.BoardMesh[i].name = meshName[i];
-		}
-		maker.materialColors = Materials("Board", 8);
+		maker.BoardMesh = Assets<Mesh>("Board", 8);
+		maker.materialColors = Assets<Material>("Board", 8);
 		return board;
 	}
 
@@ -173,7 +156,7 @@ public static class Scenes
 
 		DemoChess chess = Make("Demo Chess", null, Vector3.zero).AddComponent<DemoChess>();
 		chess.ChessPrefab = ChessPrefab();
-		chess.imageMaterial = Materials("Chess", 8);
+		chess.imageMaterial = Assets<Material>("Chess", 8);
 		chess.board = board;
 		chess.darkmode = darkMode;
 
@@ -304,7 +287,7 @@ public static class Scenes
 	/****   Game   ****/
 	private static void BuildGame()
 	{
-		Material[] chessMaterial = Materials("Chess", 8);
+		Material[] chessMaterial = Assets<Material>("Chess", 8);
 		GameObject chessPrefab = ChessPrefab();
 		GameObject effectPrefab = Prefab<SelectedEffect>("Effect");
 		GameObject numberLabelPrefab = NumberLabel(Host.MakePrefab("Number Label")).gameObject;
@@ -337,8 +320,8 @@ public static class Scenes
 		diceObject.AddComponent<AudioSource>();
 		diceObject.AddComponent<Rigidbody>().isKinematic = true;
 		DiceController dice = diceObject.AddComponent<DiceController>();
-		dice.clip = Clips("Dice", 3);
-		dice.imageMaterial = Materials("Dice", 2);
+		dice.clip = Assets<AudioClip>("Dice", 3);
+		dice.imageMaterial = Assets<Material>("Dice", 2);
 
 		GameObject laser = Make("Laser", null, Vector3.zero);
 		laser.AddComponent<AudioSource>();
@@ -351,7 +334,7 @@ public static class Scenes
 		GameObject soundObject = Make("Sound", null, Vector3.zero);
 		soundObject.AddComponent<AudioSource>();
 		SoundManager sound = soundObject.AddComponent<SoundManager>();
-		AudioClip[] clips = Clips("Sound", 5);
+		AudioClip[] clips = Assets<AudioClip>("Sound", 5);
 		sound.moveSound = clips[0];
 		sound.selectSound = clips[1];
 		sound.jumpSound = clips[2];
@@ -446,7 +429,7 @@ public static class Scenes
 	{
 		item.AddComponent<MeshRenderer>();
 		NumberLabelControl label = item.AddComponent<NumberLabelControl>();
-		label.materialNumber = Materials("Number", 3);
+		label.materialNumber = Assets<Material>("Number", 3);
 		return label;
 	}
 
