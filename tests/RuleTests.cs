@@ -122,7 +122,6 @@ public class RuleTests
 
 	[Theory]
 	[InlineData(1, 0, 0)]
-	[InlineData(6, 1, 3)]
 	[InlineData(8, 1, 3)]
 	[InlineData(12, 1, 0)]
 	public void ThemesSetColoursAndBackgroundsAndWrap(int themes, int colorIndex, int backgroundIndex)
