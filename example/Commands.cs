@@ -32,7 +32,7 @@ public class Commands
 				break;
 			case "send":
 				string[] parts = rest.Split(' ', 3, System.StringSplitOptions.RemoveEmptyEntries);
-				Message(parts[0], parts.Length > 1 ? parts[1] : string.Empty, parts.Length > 2 ? parts[2] : null);
+				Message(parts.Length > 0 ? parts[0] : string.Empty, parts.Length > 1 ? parts[1] : string.Empty, parts.Length > 2 ? parts[2] : null);
 				break;
 			case "slide":
 				Slide(rest);
@@ -41,7 +41,10 @@ public class Commands
 				Touch(rest);
 				break;
 			case "wait":
-				RunFrames((int)(Number(rest) * framesPerSecond));
+				if (Number(rest, out float seconds))
+				{
+					RunFrames((int)(seconds * framesPerSecond));
+				}
 				break;
 			case "until":
 				Until(rest);
@@ -58,9 +61,15 @@ public class Commands
 		return true;
 	}
 
-	private static float Number(string text)
+	// false, with a note, where the text is no number
+	private bool Number(string text, out float number)
 	{
-		return float.Parse(text, CultureInfo.InvariantCulture);
+		bool read = float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number);
+		if (!read)
+		{
+			output.WriteLine("Not a number: " + text);
+		}
+		return read;
 	}
 
 	private GameObject Find(string path)
@@ -102,10 +111,15 @@ public class Commands
 	private void Slide(string rest)
 	{
 		string[] parts = rest.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
-		GameObject slider = Find(parts[0]);
-		if (slider != null)
+		GameObject slider = Find(parts.Length > 0 ? parts[0] : string.Empty);
+		UISlider bar = slider != null ? slider.GetComponent<UISlider>() : null;
+		if (slider != null && bar == null)
 		{
-			slider.GetComponent<UISlider>().value = Number(parts[1]);
+			output.WriteLine("No slider at " + parts[0]);
+		}
+		else if (bar != null && Number(parts.Length > 1 ? parts[1] : string.Empty, out float value))
+		{
+			bar.value = value;
 			RunFrames(1);
 		}
 	}

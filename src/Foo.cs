@@ -696,6 +696,7 @@ public class GameController : MonoBehaviour
                             {
                                 TypeMessage("notMove");
                                 yield return new WaitForSeconds(1.5f);
+                                bonusTurnCount = 0;
                                 displayGUI.SelectPlayer(cPlayer, false);
                                 NextPlayer();
                                 stage = GameStage.STAGE_ROLL;
@@ -723,6 +724,7 @@ public class GameController : MonoBehaviour
                     {
                         TypeMessage("notMove");
                         yield return new WaitForSeconds(1.5f);
+                        bonusTurnCount = 0;
                         displayGUI.SelectPlayer(cPlayer, false);
                         NextPlayer();
                         stage = GameStage.STAGE_ROLL;

@@ -358,6 +358,14 @@ public class JobTests
 		game.Run("touch Chess-Red-0");
 		Assert.True(GameObject.Find("PickerLight").GetComponent<Light>().enabled);
 		Assert.False(GameObject.Find("76-SmallLight").GetComponent<Light>().enabled);
+
+		Play.Dice().debugNumber = 6;
+		game.Run("click UI/Control/Confirm/Confirm");
+		for (int frame = 0; frame < 60 * 60 && Play.All<LightBall>().Count == 0; frame++)
+		{
+			game.RunFrames(1);
+		}
+		Assert.Equal(1 << LayerMask.NameToLayer("Background Layer"), Play.Find<LightBall>().GetComponent<Light>().cullingMask);
 	}
 
 	[Fact]

@@ -74,6 +74,22 @@ public class RuleTests
 		Assert.Equal(penalty, red.hasNumberOfChess(red.basePosition) == 4);
 	}
 
+	[Fact]
+	public void ASixWithNoMovePassesTheTurnWithoutABonus()
+	{
+		Commands game = Play.Game(1, 6, AI, None, AI);
+		PlayerControl red = Play.Player(0);
+		red.ForceChessGoTo(0, 33);
+		for (int i = 1; i < 4; i++)
+		{
+			red.chess[i].isCompleted = true;
+			Play.Player(2).ForceChessGoTo(i, i < 2 ? 34 : 32);
+		}
+		Play.Player(2).ForceChessGoTo(0, 34);
+		Play.Until(game, "No chess can move");
+		Play.Until(game, "Blue's turn", 5);
+	}
+
 	[Theory]
 	[InlineData(0, 30, 2, new int[0], 36, new int[0], "jump on the own colour")]
 	[InlineData(0, 46, 2, new[] { 66, 8 }, 12, new[] { 82, 82 }, "fly the shortcut, killing on it, then jump")]

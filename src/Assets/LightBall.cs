@@ -6,7 +6,7 @@ public class LightBall : MonoBehaviour {
 		if(RenderSettings.ambientLight == Color.black)
 		{
 			Light light = gameObject.AddComponent<Light>();
-			light.cullingMask = LayerMask.NameToLayer("Background Layer");
+			light.cullingMask = 1 << LayerMask.NameToLayer("Background Layer");
 			light.type = LightType.Point;
 			light.range = 7.0f;
 			light.intensity = 1.0f;

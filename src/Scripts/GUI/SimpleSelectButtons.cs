@@ -12,7 +12,7 @@ public class SimpleSelectButtons : MonoBehaviour {
 	private int _falsePosition = 1;
 
 	public void Initial(int value){
-		if(value < 0|| value > buttons.Length) value = -1;
+		if(value < 0|| value >= buttons.Length) value = -1;
 		SelectButton (value);
 	}
 

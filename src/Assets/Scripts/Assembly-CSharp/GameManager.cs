@@ -23,7 +23,7 @@ public class GameManager : MonoBehaviour {
 	
 	public void Destory() {
 		_instance = null;
-		DestroyObject (this);
+		DestroyObject (gameObject);
 	}
 	
 	private void Awake()
@@ -40,6 +40,7 @@ public class GameManager : MonoBehaviour {
 	{
 		themes = PlayerPrefs.GetInt("Themes");
 		_typingSpeed = PlayerPrefs.GetInt("TypingSpeed");
+		_isResume = PlayerPrefs.GetInt("Resume") == 1;
 	}
 	
 	/****   View Setting   ****/

@@ -27,7 +27,7 @@ public class GameRule : MonoBehaviour {
 	
 	public void Destory() {
 		_instance = null;
-		DestroyObject (this);
+		DestroyObject (gameObject);
 	}
 		
 	private void Awake()

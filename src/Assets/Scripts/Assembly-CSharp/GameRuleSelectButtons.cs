@@ -8,7 +8,7 @@ public class GameRuleSelectButtons : MonoBehaviour {
 	public int index;
 	
 	public void Initial(int number) {
-		if (number < 0 || number > buttons.Length) {
+		if (number < 0 || number >= buttons.Length) {
 			number = 0;
 		}
 		SelectButton(number);

@@ -178,6 +178,8 @@ public class DarkModeController : MonoBehaviour {
 			}
 			AdjustLighting();
 			UpdateLighting();
+			if(pickerLight != null)
+				pickerLight.enabled = isPickup;
 		}
 		else
 		{
@@ -194,6 +196,8 @@ public class DarkModeController : MonoBehaviour {
 					light.enabled = false;
 				}
 			}
+			if(pickerLight != null)
+				pickerLight.enabled = false;
 		}
 	}
 	

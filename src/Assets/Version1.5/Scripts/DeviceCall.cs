@@ -21,7 +21,7 @@ public class DeviceCall : MonoBehaviour {
 	public void Destory()
 	{
 		_instance = null;
-		DestroyObject(this);
+		DestroyObject(gameObject);
 	}
 	
 	
