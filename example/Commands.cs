@@ -112,15 +112,18 @@ public class Commands
 	{
 		string[] parts = rest.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
 		GameObject slider = Find(parts.Length > 0 ? parts[0] : string.Empty);
-		UISlider bar = slider != null ? slider.GetComponent<UISlider>() : null;
-		if (slider != null && bar == null)
+		if (slider != null)
 		{
-			output.WriteLine("No slider at " + parts[0]);
-		}
-		else if (bar != null && Number(parts.Length > 1 ? parts[1] : string.Empty, out float value))
-		{
-			bar.value = value;
-			RunFrames(1);
+			UISlider bar = slider.GetComponent<UISlider>();
+			if (bar == null)
+			{
+				output.WriteLine("No slider at " + parts[0]);
+			}
+			else if (Number(parts.Length > 1 ? parts[1] : string.Empty, out float value))
+			{
+				bar.value = value;
+				RunFrames(1);
+			}
 		}
 	}
 

@@ -80,12 +80,11 @@ public class RuleTests
 		Commands game = Play.Game(1, 6, AI, None, AI);
 		PlayerControl red = Play.Player(0);
 		red.ForceChessGoTo(0, 33);
-		for (int i = 1; i < 4; i++)
+		for (int i = 0; i < 4; i++)
 		{
-			red.chess[i].isCompleted = true;
+			red.chess[i].isCompleted = i != 0;
 			Play.Player(2).ForceChessGoTo(i, i < 2 ? 34 : 32);
 		}
-		Play.Player(2).ForceChessGoTo(0, 34);
 		Play.Until(game, "No chess can move");
 		Play.Until(game, "Blue's turn", 5);
 	}
